@@ -8,9 +8,6 @@ namespace StPlayer
         {
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
-            // Per-monitor DPI mode lets forms receive DpiChanged when moved between monitors with
-            // different scaling.
-            Application.SetHighDpiMode(HighDpiMode.PerMonitorV2);
         }
     }
 }

@@ -29,7 +29,9 @@ public sealed class BufferPositionLed : Control {
         get => maximum;
         set {
             // Maximum is at least 1, which also keeps the division in OnPaint away from zero.
-            ArgumentOutOfRangeException.ThrowIfLessThan(value, 1);
+            if (value < 1) {
+                throw new ArgumentOutOfRangeException(nameof(value), value, null);
+            }
             if (maximum == value) {
                 return;
             }
@@ -47,7 +49,7 @@ public sealed class BufferPositionLed : Control {
         get => currentValue;
         set {
             // Out-of-range input is clamped, not rejected.
-            int next = Math.Clamp(value, 0, maximum);
+            int next = Math.Min(Math.Max(value, 0), maximum);
             if (next == currentValue) {
                 return;
             }

@@ -135,13 +135,15 @@ internal sealed class ConfigurationStore {
         // GUID name and CreateNew keep concurrent writers apart.
         string tempPath = Path.Combine(directory, ".SRPlayer-settings-" + Guid.NewGuid().ToString("N") + ".tmp");
         try {
-            string json = JsonConvert.SerializeObject(data, Formatting.Indented).ReplaceLineEndings("\r\n")
+            string json = JsonConvert.SerializeObject(data, Formatting.Indented).Replace(Environment.NewLine, "\r\n")
                 + "\r\n";
             using (FileStream stream = new(tempPath, FileMode.CreateNew, FileAccess.Write, FileShare.None)) {
                 // Writes a UTF-8 BOM, then the body. Flush(true) pushes it to disk before the
                 // swap.
-                stream.Write(Encoding.UTF8.GetPreamble());
-                stream.Write(Encoding.UTF8.GetBytes(json));
+                byte[] preamble = Encoding.UTF8.GetPreamble();
+                byte[] body = Encoding.UTF8.GetBytes(json);
+                stream.Write(preamble, 0, preamble.Length);
+                stream.Write(body, 0, body.Length);
                 stream.Flush(true);
             }
 

@@ -125,7 +125,7 @@ public sealed class GraphiteButton : Button {
 
     protected override void OnPaint(PaintEventArgs e)
     {
-        float scale = DeviceDpi / 96f;                // Larger glyph and text at 125/150%.
+        float scale = e.Graphics.DpiX / 96f;                // Larger glyph and text at 125/150%.
         // Clearing to the parent colour makes the corners outside the rounded path blend in.
         e.Graphics.Clear(Parent?.BackColor ?? GraphiteTheme.Background);
         e.Graphics.SmoothingMode = SmoothingMode.AntiAlias;

@@ -231,13 +231,6 @@ namespace StPlayer
             }
         }
 
-        protected override void OnDpiChanged(DpiChangedEventArgs e)
-        {
-            base.OnDpiChanged(e);
-            // Rescales the 40-pixel row height from 96 DPI, e.g. 144 DPI gives 60.
-            StationList.ItemHeight = (int)Math.Round(40 * DeviceDpi / 96f);
-        }
-
         protected override void Dispose(bool disposing)
         {
             if (disposing)
