@@ -10,12 +10,13 @@ using System.Windows.Forms;
 namespace StPlayer;
 
 /// <summary>
-/// Main window: shows the selected station, opens the station manager and the About dialog, and
+/// Main window: plays the selected station, opens the station manager and the About dialog, and
 /// keeps the configuration in the portable folder or, failing that, in the user folder.
 /// </summary>
 public class MainForm : GraphiteForm {
     private readonly ConfigurationStore store;
     private ConfigData config = new();
+    private StreamPlayer? player;
 
     public MainForm()
         : this(new ConfigurationStore(Path.Combine(Application.StartupPath, SupportClass.ConfigFileName),
@@ -48,6 +49,7 @@ public class MainForm : GraphiteForm {
 
     protected override void OnFormClosed(FormClosedEventArgs e)
     {
+        StopPlayback();
         // A minimized window reports a placeholder Location, so its restored position is saved.
         config.WinPos = WindowState == FormWindowState.Normal ? Location : RestoreBounds.Location;
         Save();
@@ -76,10 +78,65 @@ public class MainForm : GraphiteForm {
         if (manager.ShowDialog(this) != DialogResult.OK) {
             return;
         }
+        StationInfo? previous = SelectedStation;
         config.StationList = manager.Stations.ToList();
         config.Selected = manager.SelectedStation?.Name ?? string.Empty;
+        if (previous?.Name != SelectedStation?.Name || previous?.Url != SelectedStation?.Url) {
+            StopPlayback();
+        }
         Save();
         ShowSelectedStation();
+    }
+
+    private void PlayBt_Click(object? sender, EventArgs e)
+    {
+        if (player is not null) {
+            StopPlayback();
+            return;
+        }
+        if (!ConfigurationStore.TryGetStationUri(SelectedStation?.Url, out Uri? address)) {
+            GraphiteMessageDialog.ShowMessage(this, "Elige una emisora para reproducir.", MessageBoxIcon.Information, false);
+            return;
+        }
+        player = new StreamPlayer(address!, BufferLed.Maximum);
+        ShowState(player.State);
+        PlaybackTimer.Start();
+    }
+
+    private void PlaybackTimer_Tick(object? sender, EventArgs e)
+    {
+        if (player is null) {
+            return;
+        }
+        string? error = player.Update();
+        BufferLed.Value = player.BufferedMilliseconds;
+        ShowState(player.State);
+        if (player.State == PlaybackState.Stopped) {
+            StopPlayback();
+        }
+        if (error is not null) {
+            GraphiteMessageDialog.ShowMessage(this, error, MessageBoxIcon.Error, false);
+        }
+    }
+
+    private void StopPlayback()
+    {
+        PlaybackTimer.Stop();
+        player?.Stop();
+        player = null;
+        BufferLed.Value = 0;
+        ShowState(PlaybackState.Stopped);
+    }
+
+    private void ShowState(PlaybackState state)
+    {
+        PlayBt.Glyph = state == PlaybackState.Stopped ? GraphiteGlyph.Play : GraphiteGlyph.Stop;
+        PlayBt.Text = state == PlaybackState.Stopped ? "Reproducir" : "Detener";
+        StatusLabel.Text = state switch {
+            PlaybackState.Playing => "Reproduciendo",
+            PlaybackState.Buffering => "Cargando búfer…",
+            _ => "Detenido"
+        };
     }
 
     private void AboutBt_Click(object? sender, EventArgs e)
@@ -111,7 +168,11 @@ public class MainForm : GraphiteForm {
     private GraphiteButton CloseBt = null!;
     private Label StationCaption = null!;
     private GraphiteButton StationBt = null!;
+    private GraphiteButton PlayBt = null!;
+    private Label StatusLabel = null!;
+    private BufferPositionLed BufferLed = null!;
     private GraphiteButton AboutBt = null!;
+    private Timer PlaybackTimer = null!;
 
     private void InitializeComponent()
     {
@@ -120,7 +181,12 @@ public class MainForm : GraphiteForm {
         CloseBt = new GraphiteButton();
         StationCaption = new Label();
         StationBt = new GraphiteButton();
+        PlayBt = new GraphiteButton();
+        StatusLabel = new Label();
+        BufferLed = new BufferPositionLed();
         AboutBt = new GraphiteButton();
+        components = new Container();
+        PlaybackTimer = new Timer(components);
         SuspendLayout();
         //
         // TitleLabel
@@ -200,6 +266,48 @@ public class MainForm : GraphiteForm {
         StationBt.UseVisualStyleBackColor = false;
         StationBt.Click += StationBt_Click;
         //
+        // PlayBt
+        //
+        PlayBt.BackColor = Color.FromArgb(28, 39, 52);
+        PlayBt.FlatStyle = FlatStyle.Flat;
+        PlayBt.ForeColor = Color.FromArgb(237, 243, 250);
+        PlayBt.Glyph = GraphiteGlyph.Play;
+        PlayBt.Location = new Point(30, 164);
+        PlayBt.Margin = new Padding(4);
+        PlayBt.Name = "PlayBt";
+        PlayBt.Primary = true;
+        PlayBt.Size = new Size(160, 48);
+        PlayBt.TabIndex = 5;
+        PlayBt.TabStop = false;
+        PlayBt.Text = "Reproducir";
+        PlayBt.UseVisualStyleBackColor = false;
+        PlayBt.Click += PlayBt_Click;
+        //
+        // StatusLabel
+        //
+        StatusLabel.ForeColor = Color.FromArgb(163, 179, 197);
+        StatusLabel.Location = new Point(210, 164);
+        StatusLabel.Margin = new Padding(4, 0, 4, 0);
+        StatusLabel.Name = "StatusLabel";
+        StatusLabel.Size = new Size(240, 26);
+        StatusLabel.TabIndex = 6;
+        StatusLabel.Text = "Detenido";
+        StatusLabel.MouseDown += DragWindow;
+        //
+        // BufferLed
+        //
+        BufferLed.AccessibleName = "Búfer";
+        BufferLed.Location = new Point(212, 196);
+        BufferLed.Margin = new Padding(4);
+        BufferLed.Name = "BufferLed";
+        BufferLed.Size = new Size(25, 12);
+        BufferLed.TabIndex = 7;
+        //
+        // PlaybackTimer
+        //
+        PlaybackTimer.Interval = 100;
+        PlaybackTimer.Tick += PlaybackTimer_Tick;
+        //
         // AboutBt
         //
         AboutBt.AccessibleName = "Acerca de";
@@ -227,6 +335,9 @@ public class MainForm : GraphiteForm {
         Controls.Add(CloseBt);
         Controls.Add(StationCaption);
         Controls.Add(StationBt);
+        Controls.Add(PlayBt);
+        Controls.Add(StatusLabel);
+        Controls.Add(BufferLed);
         Controls.Add(AboutBt);
         Margin = new Padding(4);
         Name = "MainForm";
