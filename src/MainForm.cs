@@ -109,10 +109,11 @@ public class MainForm : GraphiteForm {
             return;
         }
         string? error = player.Update();
-        BufferLed.Value = player.BufferedMilliseconds;
-        ShowState(player.State);
         if (player.State == PlaybackState.Stopped) {
             StopPlayback();
+        } else {
+            BufferLed.Value = player.BufferedMilliseconds;
+            ShowState(player.State);
         }
         if (error is not null) {
             GraphiteMessageDialog.ShowMessage(this, error, MessageBoxIcon.Error, false);
