@@ -122,7 +122,6 @@ namespace StPlayer
         {
             string name = NameText.Text.Trim();
             string url = UrlText.Text.Trim();
-            Uri ignoredUri;
 
             if (string.IsNullOrEmpty(name))
             {
@@ -131,7 +130,7 @@ namespace StPlayer
                 return false;
             }
 
-            if (!ConfigurationStore.TryGetStationUri(url, out ignoredUri))
+            if (!ConfigurationStore.TryGetStationUri(url, out _))
             {
                 ValidationLabel.Text = "Ingresa una URL de audio HTTP o HTTPS válida.";
                 UrlText.Focus();
